@@ -2,6 +2,7 @@ namespace ReportTests
 {
 	using System;
 	using System.IO;
+	using System.Net.NetworkInformation;
 	using System.Threading;
 	using System.Windows.Forms;
 	using PluginInterface;
@@ -108,6 +109,8 @@ namespace ReportTests
 			Assert.True(first.Logon(ref info));
 			Assert.True(second.Logon(ref info));
 			first.Dispose();
+			// 注销之后才释放通讯对象:不留与服务器的连接
+			Assert.DoesNotContain(IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections(), c => c.RemoteEndPoint.Port == 8686 && c.State == TcpState.Established);
 			Assert.Null(Start("E", "1").GetForm(true, ref info));
 			second.Dispose();
 			Assert.Contains("[Error] 远期报表注销用户时发生错误，错误信息：注销失败！交易员未登录", File.ReadAllText(log));

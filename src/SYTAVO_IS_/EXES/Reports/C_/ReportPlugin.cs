@@ -373,9 +373,6 @@ namespace ReportPlugin
 		/// </summary>
 		public void Dispose()
 		{
-			//释放资源
-			if(tradeLibrary!=null)
-				tradeLibrary.Dispose();			
 			//报表界面(登陆前)
 			if ((myPreLoginForm != null)&&(!myPreLoginForm.IsDisposed))
 				myPreLoginForm.Close();
@@ -390,6 +387,9 @@ namespace ReportPlugin
 				if(!blnLogoff)
 					MELNOTOR.Log.Logger.wirte(MELNOTOR.Log.MsgType.Error,myText+"注销用户时发生错误，错误信息："+info);
 			}
+			//释放资源
+			if(tradeLibrary!=null)
+				tradeLibrary.Dispose();			
 		}
 
 		/// <summary>
